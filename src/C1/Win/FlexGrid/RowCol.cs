@@ -1,0 +1,317 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// A row or a column of the grid.
+    /// </summary>
+    public abstract class RowCol
+    {
+        internal global::al Flags;
+
+        /// <summary>
+        /// True for the new-row template.
+        /// </summary>
+        internal bool i
+        {
+            get { return (Flags & global::al.l) != 0; }
+        }
+
+        /// <summary>
+        /// Sets or clears a flag.
+        /// </summary>
+        internal void b(global::al flag, bool value)
+        {
+            if (value)
+                Flags |= flag;
+            else
+                Flags &= ~flag;
+        }
+    }
+
+    /// <summary>
+    /// A row of the grid, which holds the contents of its cells.
+    /// </summary>
+    public class Row : RowCol
+    {
+        private readonly RowCollection rows;
+        private CellStyle style;
+        private bool selected;
+
+        /// <summary>
+        /// The contents of this row's cells, by column.
+        /// </summary>
+        internal readonly Dictionary<Column, global::ap.Cell> Cells = new Dictionary<Column, global::ap.Cell>();
+
+        internal Row(RowCollection rows)
+        {
+            this.rows = rows;
+        }
+
+        /// <summary>
+        /// Gets whether this row is the new-row template.
+        /// </summary>
+        public bool IsNew
+        {
+            get { return i; }
+        }
+
+        /// <summary>
+        /// Gets or sets the style of this row's cells; null when the row has none.
+        /// </summary>
+        public CellStyle Style
+        {
+            get { return style; }
+            set
+            {
+                style = value;
+                Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// Gets the place of this row in the grid now.
+        /// </summary>
+        public int Index
+        {
+            get { return ((RowColCollection)rows).m.IndexOf(this); }
+        }
+
+        /// <summary>
+        /// Gets or sets whether this row is selected, as a ListBox selection sets it.
+        /// </summary>
+        public bool Selected
+        {
+            get { return selected; }
+            set
+            {
+                selected = value;
+                Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// Repaints this row.
+        /// </summary>
+        public void Invalidate()
+        {
+            rows.Grid.bc_.aj_.r(Index, Index);
+        }
+    }
+
+    /// <summary>
+    /// A column of the grid.
+    /// </summary>
+    public class Column : RowCol
+    {
+    }
+
+    /// <summary>
+    /// The rows or the columns of the grid; the first <see cref="Fixed"/> ones are fixed.
+    /// </summary>
+    public abstract class RowColCollection
+    {
+        internal List<RowCol> m = new List<RowCol>();
+        internal global::ap Grid;
+        private int fixedCount = 1;
+
+        internal RowColCollection(global::ap grid)
+        {
+            Grid = grid;
+        }
+
+        public int Count
+        {
+            get { return m.Count; }
+            set { Resize(value); }
+        }
+
+        public int Fixed
+        {
+            get { return fixedCount; }
+            set
+            {
+                fixedCount = value;
+                Grid.bc_.LayoutChanged();
+            }
+        }
+
+        internal abstract RowCol CreateItem();
+
+        /// <summary>
+        /// Adds items at the end, or removes the last ones, until the collection holds count items.
+        /// </summary>
+        internal virtual void Resize(int count)
+        {
+            while (m.Count > count)
+                m.RemoveAt(m.Count - 1);
+            while (m.Count < count)
+                m.Add(CreateItem());
+            Grid.bc_.LayoutChanged();
+        }
+    }
+
+    /// <summary>
+    /// The grid's rows. With adding allowed, the last one is the new-row template.
+    /// </summary>
+    public class RowCollection : RowColCollection
+    {
+        internal RowCollection(global::ap grid) : base(grid)
+        {
+        }
+
+        public Row this[int index]
+        {
+            get { return (Row)base.m[index]; }
+        }
+
+        /// <summary>
+        /// Gets a copy of the selected rows, which can be removed while looping over it.
+        /// </summary>
+        public List<Row> Selected
+        {
+            get
+            {
+                List<Row> selected = new List<Row>();
+                foreach (Row row in base.m)
+                    if (row.Selected)
+                        selected.Add(row);
+                return selected;
+            }
+        }
+
+        /// <summary>
+        /// Adds a row before the template row, or last; on a bound grid, adds an item to the list.
+        /// </summary>
+        /// <returns>The new row, or null when the list did not take the item.</returns>
+        public Row Add()
+        {
+            if (Grid.ar())
+            {
+                // The list's ListChanged inserts the row; the item tells which one it is.
+                IBindingList list = Grid.ba_.xs;
+                int item = list.IndexOf(list.AddNew());
+                return item < 0 ? null : this[Fixed + item];
+            }
+            Row last = f();
+            return j(last != null && last.i ? Count - 1 : Count, true, 0, 0);
+        }
+
+        /// <summary>
+        /// Removes a row, and on a bound grid its item from the list.
+        /// </summary>
+        public void Remove(int index)
+        {
+            m(index, true);
+        }
+
+        internal override RowCol CreateItem()
+        {
+            return new Row(this);
+        }
+
+        /// <summary>
+        /// Keeps one template row last: it leaves before the resize and SyncNewRow puts it back.
+        /// </summary>
+        internal override void Resize(int count)
+        {
+            Row last = f();
+            if (last != null && last.i)
+                base.m.RemoveAt(base.m.Count - 1);
+            base.Resize(count);
+            e();
+        }
+
+        /// <summary>
+        /// Returns the last row, or null.
+        /// </summary>
+        internal Row f()
+        {
+            return Count > 0 ? this[Count - 1] : null;
+        }
+
+        /// <summary>
+        /// Returns the number of rows.
+        /// </summary>
+        internal int g()
+        {
+            return Count;
+        }
+
+        /// <summary>
+        /// Inserts a row with the given flags at index.
+        /// </summary>
+        internal Row j(int index, bool notify, global::al flags, int reserved)
+        {
+            Row row = new Row(this);
+            row.Flags = flags;
+            base.m.Insert(index, row);
+            Changed(notify);
+            return row;
+        }
+
+        /// <summary>
+        /// Removes a row; a row that holds a list item leaves through the list's ListChanged.
+        /// </summary>
+        internal new void m(int index, bool notify)
+        {
+            if (Grid.ba_.HoldsItem(index))
+                Grid.ba_.xs.RemoveAt(index - Fixed);
+            else
+            {
+                base.m.RemoveAt(index);
+                Changed(notify);
+            }
+        }
+
+        /// <summary>
+        /// Removes a row and nothing else.
+        /// </summary>
+        internal void RemoveRow(int index)
+        {
+            base.m.RemoveAt(index);
+            e();
+        }
+
+        /// <summary>
+        /// Tells the grid that the rows changed.
+        /// </summary>
+        internal void e()
+        {
+            Grid.bc_.NewRowHandler.SyncNewRow();
+            Grid.bc_.LayoutChanged();
+        }
+
+        /// <summary>
+        /// Repaints from the given row down.
+        /// </summary>
+        internal void Update(int row)
+        {
+            Grid.bc_.aj_.r(row, Count - 1);
+        }
+
+        private void Changed(bool notify)
+        {
+            if (notify)
+                e();
+            else
+                Grid.bc_.LayoutChanged();
+        }
+    }
+
+    /// <summary>
+    /// The grid's columns.
+    /// </summary>
+    public class ColumnCollection : RowColCollection
+    {
+        internal ColumnCollection(global::ap grid) : base(grid)
+        {
+        }
+
+        internal override RowCol CreateItem()
+        {
+            return new Column();
+        }
+    }
+}

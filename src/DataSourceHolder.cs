@@ -1,0 +1,118 @@
+#pragma warning disable 1591
+
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using C1.Win.FlexGrid;
+
+/// <summary>
+/// Holds the grid's data source: one column per property of the list's items, one row per item,
+/// kept in step with the list's ListChanged.
+/// </summary>
+internal class ba
+{
+    /// <summary>
+    /// The bound list; null when the grid is unbound.
+    /// </summary>
+    internal IBindingList xs;
+    private PropertyDescriptorCollection properties;
+    private readonly ap model;
+
+    internal ba(ap model)
+    {
+        this.model = model;
+    }
+
+    internal void Bind(IBindingList list)
+    {
+        if (xs != null)
+            xs.ListChanged -= OnListChanged;
+        xs = list;
+        if (xs == null)
+            return;
+        xs.ListChanged += OnListChanged;
+        properties = ListBindingHelper.GetListItemProperties(xs);
+        ColumnCollection cols = model.Columns;
+        cols.Count = cols.Fixed + properties.Count;
+        Rebuild();
+        // Each column is captioned with its property's name in the last fixed row.
+        for (int i = 0; i < properties.Count && model.vc.Fixed > 0; i++)
+            model.cd(model.vc.Fixed - 1, cols.Fixed + i, properties[i].Name);
+    }
+
+    /// <summary>
+    /// True when the row shows a list item.
+    /// </summary>
+    internal bool HoldsItem(int r)
+    {
+        int item = r - model.vc.Fixed;
+        return xs != null && item >= 0 && item < xs.Count;
+    }
+
+    /// <summary>
+    /// The property that the cell shows, or null when the cell is not bound.
+    /// </summary>
+    internal PropertyDescriptor GetProperty(int r, int c)
+    {
+        int col = c - model.Columns.Fixed;
+        return HoldsItem(r) && col >= 0 && col < properties.Count ? properties[col] : null;
+    }
+
+    /// <summary>
+    /// Writes a value to an item: text is converted to the property's type, and null resets
+    /// the value where the property can (a data row's column becomes DBNull).
+    /// </summary>
+    internal static void SetValue(object item, PropertyDescriptor property, object value)
+    {
+        if (value == null && property.CanResetValue(item))
+            property.ResetValue(item);
+        else if (value != null || !Convert.IsDBNull(property.GetValue(item)))
+        {
+            if (value is string && !property.PropertyType.IsInstanceOfType(value))
+                value = property.Converter.ConvertFromString((string)value);
+            property.SetValue(item, value);
+        }
+        // Commits the change, which adds a data view's new row to its table.
+        IEditableObject editable = item as IEditableObject;
+        if (editable != null)
+            editable.EndEdit();
+    }
+
+    private void Rebuild()
+    {
+        C1FlexGridBase grid = model.bc_;
+        RowCollection rows = model.vc;
+        grid.ar_ = true;
+        rows.Count = rows.Fixed;
+        rows.Count = rows.Fixed + xs.Count;
+        grid.ar_ = false;
+        grid.NewRowHandler.SyncNewRow();
+    }
+
+    private void OnListChanged(object sender, ListChangedEventArgs e)
+    {
+        RowCollection rows = model.vc;
+        Row last = rows.f();
+        // Compares the data rows with the list, so an item reported twice (a data view reports its
+        // new row again when it is committed) is inserted once.
+        int dataRows = rows.Count - rows.Fixed - (last != null && last.i ? 1 : 0);
+        switch (e.ListChangedType)
+        {
+            case ListChangedType.ItemAdded:
+                if (dataRows < xs.Count)
+                    rows.j(rows.Fixed + e.NewIndex, true, 0, 0);
+                break;
+            case ListChangedType.ItemDeleted:
+                if (dataRows > xs.Count)
+                    rows.RemoveRow(rows.Fixed + e.NewIndex);
+                break;
+            case ListChangedType.ItemChanged:
+                break;
+            default:
+                Rebuild();
+                break;
+        }
+        model.bc_.Invalidate();
+    }
+}

@@ -1,0 +1,227 @@
+#pragma warning disable 1591
+
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Text;
+
+using C1.Win.FlexGrid;
+using C1.Win.FlexGrid.Util.Styles;
+
+internal enum am
+{
+    a
+}
+
+/// <summary>
+/// Flags of a row.
+/// </summary>
+[Flags]
+internal enum al
+{
+    /// <summary>The new-row template.</summary>
+    l = 1
+}
+
+/// <summary>
+/// The grid's model, one per grid: its rows, columns, styles, data source and the contents of the cells.
+/// </summary>
+internal class ap
+{
+    internal C1FlexGridBase bc_;
+    internal RowCollection vc;
+    internal ColumnCollection Columns;
+    internal CellStyleCollection ve;
+    internal ba ba_;
+
+    /// <summary>
+    /// The contents of one cell; a bound cell's data stays in the list item.
+    /// </summary>
+    internal class Cell
+    {
+        internal object Data;
+        internal Style Style;
+        internal CheckEnum Check;
+        internal Image Image;
+        internal object UserData;
+    }
+
+    internal ap(C1FlexGridBase grid)
+    {
+        bc_ = grid;
+        vc = new RowCollection(this);
+        Columns = new ColumnCollection(this);
+        ve = new CellStyleCollection(grid);
+        ba_ = new ba(this);
+    }
+
+    /// <summary>
+    /// True while a data source is bound.
+    /// </summary>
+    internal bool ar()
+    {
+        return ba_.xs != null;
+    }
+
+    /// <summary>
+    /// True when the cell lies outside the grid.
+    /// </summary>
+    internal bool d(int r, int c)
+    {
+        return r >= vc.Count || c >= Columns.Count;
+    }
+
+    internal object cb(int r, int c)
+    {
+        PropertyDescriptor property = ba_.GetProperty(r, c);
+        if (property != null)
+            return property.GetValue(ba_.xs[r - vc.Fixed]);
+        Cell cell = GetCell(r, c, false);
+        return cell != null ? cell.Data : null;
+    }
+
+    internal void cd(int r, int c, object v)
+    {
+        PropertyDescriptor property = ba_.GetProperty(r, c);
+        if (property != null)
+            ba.SetValue(ba_.xs[r - vc.Fixed], property, v);
+        else
+            GetCell(r, c, true).Data = v;
+        bc_.Invalidate();
+    }
+
+    /// <summary>
+    /// The display text of the cell's data, "" for null.
+    /// </summary>
+    internal string cf(int r, int c)
+    {
+        return Convert.ToString(cb(r, c), CultureInfo.CurrentCulture) ?? "";
+    }
+
+    internal Style bs(int r, int c)
+    {
+        Cell cell = GetCell(r, c, false);
+        return cell != null ? cell.Style : null;
+    }
+
+    internal void bt(int r, int c, Style style)
+    {
+        GetCell(r, c, true).Style = style;
+        bc_.Invalidate();
+    }
+
+    /// <summary>
+    /// The style the cell is painted with: the Normal or Fixed style, over it the row's, over it the cell's own.
+    /// </summary>
+    internal Style bp(int r, int c)
+    {
+        Style style = new Style();
+        style.MergeFrom(ve[r < vc.Fixed || c < Columns.Fixed ? CellStyleEnum.Fixed : CellStyleEnum.Normal].acr);
+        CellStyle rowStyle = vc[r].Style;
+        if (rowStyle != null)
+            style.MergeFrom(rowStyle.acr);
+        Style own = bs(r, c);
+        if (own != null)
+            style.MergeFrom(own);
+        return style;
+    }
+
+    internal CheckEnum bu(int r, int c)
+    {
+        Cell cell = GetCell(r, c, false);
+        return cell != null ? cell.Check : CheckEnum.None;
+    }
+
+    internal void bv(int r, int c, CheckEnum check)
+    {
+        GetCell(r, c, true).Check = check;
+        bc_.Invalidate();
+    }
+
+    internal Image bw(int r, int c)
+    {
+        Cell cell = GetCell(r, c, false);
+        return cell != null ? cell.Image : null;
+    }
+
+    internal void bx(int r, int c, Image image)
+    {
+        GetCell(r, c, true).Image = image;
+        bc_.Invalidate();
+    }
+
+    internal object by(int r, int c)
+    {
+        Cell cell = GetCell(r, c, false);
+        return cell != null ? cell.UserData : null;
+    }
+
+    internal void bz(int r, int c, object userData)
+    {
+        GetCell(r, c, true).UserData = userData;
+    }
+
+    /// <summary>
+    /// The display text of the range: cells joined by tab within a row, rows by "\r\n".
+    /// Only the data is written, so the mode and the two options are not used.
+    /// </summary>
+    internal string ad(CellRange range, ClipboardCopyModeEnum mode, bool option1, bool option2)
+    {
+        StringBuilder text = new StringBuilder();
+        for (int r = range.TopRow; r <= range.BottomRow; r++)
+        {
+            if (r > range.TopRow)
+                text.Append("\r\n");
+            for (int c = range.LeftCol; c <= range.RightCol; c++)
+            {
+                if (c > range.LeftCol)
+                    text.Append('\t');
+                text.Append(cf(r, c));
+            }
+        }
+        return text.ToString();
+    }
+
+    /// <summary>
+    /// Parses text as <see cref="ad"/> writes it (rows split by "\n" or "\r\n") into the range's cells
+    /// from its top-left, never past the range. The source and the four options are not used.
+    /// </summary>
+    internal void ah(object source, CellRange range, string text, bool option1, bool option2, bool option3, bool option4)
+    {
+        string[] lines = (text ?? "").Replace("\r\n", "\n").Split('\n');
+        for (int i = 0; i < lines.Length && range.TopRow + i <= range.BottomRow; i++)
+        {
+            string[] cells = lines[i].Split('\t');
+            for (int j = 0; j < cells.Length && range.LeftCol + j <= range.RightCol; j++)
+                cd(range.TopRow + i, range.LeftCol + j, cells[j]);
+        }
+    }
+
+    /// <summary>
+    /// Clears the cell: Content is the data with the image and check box.
+    /// </summary>
+    internal void z(int r, int c, ClearFlags flags)
+    {
+        if ((flags & ClearFlags.Content) != 0)
+        {
+            cd(r, c, null);
+            bx(r, c, null);
+            bv(r, c, CheckEnum.None);
+        }
+        if ((flags & ClearFlags.Style) != 0)
+            bt(r, c, null);
+        if ((flags & ClearFlags.UserData) != 0)
+            bz(r, c, null);
+    }
+
+    private Cell GetCell(int r, int c, bool create)
+    {
+        Row row = vc[r];
+        Column col = (Column)Columns.m[c];
+        Cell cell;
+        if (!row.Cells.TryGetValue(col, out cell) && create)
+            row.Cells[col] = cell = new Cell();
+        return cell;
+    }
+}
