@@ -883,7 +883,7 @@ namespace C1.Win.FlexGrid
             if (this.isSorted)
             {
                 int index = this.sortedRanges.BinarySearch(range, new RangeSearchComparer());
-                if (index == -1)
+                if (index < 0)
                     return;
                 this.sortedRanges.RemoveAt(index);
             }
