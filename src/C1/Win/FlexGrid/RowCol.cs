@@ -148,6 +148,14 @@ namespace C1.Win.FlexGrid
                 m.RemoveAt(m.Count - 1);
             while (m.Count < count)
                 m.Add(CreateItem());
+            Resized();
+        }
+
+        /// <summary>
+        /// Tells the grid that the collection was resized.
+        /// </summary>
+        internal virtual void Resized()
+        {
             Grid.bc_.LayoutChanged();
         }
     }
@@ -212,7 +220,7 @@ namespace C1.Win.FlexGrid
         }
 
         /// <summary>
-        /// Keeps one template row last: it leaves before the resize and SyncNewRow puts it back.
+        /// Keeps one template row last: it leaves before the resize and SyncNewRow, through Resized, puts it back.
         /// </summary>
         internal override void Resize(int count)
         {
@@ -220,6 +228,10 @@ namespace C1.Win.FlexGrid
             if (last != null && last.i)
                 base.m.RemoveAt(base.m.Count - 1);
             base.Resize(count);
+        }
+
+        internal override void Resized()
+        {
             e();
         }
 
