@@ -124,6 +124,9 @@ namespace C1.Win.FlexGrid.Tests
             Assert.Equal(grid.GetCellRange(2, 1, 5, 3), reversed);
             Assert.True(grid.GetCellRange(2, 3, 2, 1).IsSingleRow);
             Assert.True(grid.GetCellRange(4, 2, -1, -1).IsSingleCell);
+            CellRange grown = grid.GetCellRange(3, 3, 2, 2);
+            grown.Expand(1, 1);
+            Assert.Equal(grid.GetCellRange(1, 1, 4, 3), grown);
         }
     }
 }

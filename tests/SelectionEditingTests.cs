@@ -121,6 +121,8 @@ namespace C1.Win.FlexGrid.Tests
             Assert.Null(grid.GetCellRange(1, 1).Data);
             Assert.Equal("x", grid.GetCellRange(2, 2).Data);
             Assert.Equal("x", grid.GetCellRange(3, 1).Data);
+            grid.GetCellRange(5, 2, 4, 1).ClearAll();
+            Assert.Null(grid.GetCellRange(4, 1).Data);
 
             grid.AllowEditing = false;
             grid.Select(3, 1);

@@ -473,9 +473,9 @@ namespace C1.Win.FlexGrid
             if (g == null || !g.AllowEditing)
                 return;
 
-            for (int r = this.StartRow; r <= this.EndRow; r++)
+            for (int r = this.TopRow; r <= this.BottomRow; r++)
             {
-                for (int c = this.StartCol; c <= this.EndCol; c++)
+                for (int c = this.LeftCol; c <= this.RightCol; c++)
                 {
                     // Cells inside s and cells for which g.eq returns false are left alone.
                     if (s.Contains(r, c) || !g.eq(r, c))
@@ -614,10 +614,10 @@ namespace C1.Win.FlexGrid
             CellRange range = this.Normalized();
             // Grows by rows and cols on each side, clamped to the grid. Example: (2,2)-(3,3) with
             // Expand(1,1) becomes (1,1)-(4,4); at row 0 StartRow stays 0.
-            range.StartRow = Math.Max(0, StartRow - rows);
-            range.EndRow = Math.Min(Grid.bc_.Rows.Count - 1, EndRow + rows);
-            range.StartCol = Math.Max(0, StartCol - cols);
-            range.EndCol = Math.Min(Grid.bc_.Cols.Count - 1, EndCol + cols);
+            range.StartRow = Math.Max(0, range.StartRow - rows);
+            range.EndRow = Math.Min(Grid.bc_.Rows.Count - 1, range.EndRow + rows);
+            range.StartCol = Math.Max(0, range.StartCol - cols);
+            range.EndCol = Math.Min(Grid.bc_.Cols.Count - 1, range.EndCol + cols);
 
             // Assigning to this replaces the whole struct, so calling Expand on a copy, such as a
             // value returned by a property, changes only that copy.
