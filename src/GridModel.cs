@@ -9,19 +9,19 @@ using System.Text;
 using C1.Win.FlexGrid;
 using C1.Win.FlexGrid.Util.Styles;
 
-internal enum am
+internal enum CellRangeMarker
 {
-    a
+    None
 }
 
 /// <summary>
 /// Flags of a row.
 /// </summary>
 [Flags]
-internal enum al
+internal enum RowColFlags
 {
     /// <summary>The new-row template.</summary>
-    l = 1
+    NewRow = 1
 }
 
 /// <summary>

@@ -100,7 +100,7 @@ internal class NewRowHandler
         {
             if (!isLastNewRow)
             {
-                rows.j(rows.Count, false, al.l, 0).Style = Grid.ve[CellStyleEnum.NewRow];
+                rows.j(rows.Count, false, RowColFlags.NewRow, 0).Style = Grid.ve[CellStyleEnum.NewRow];
             }
             NewRowIndex = ((RowColCollection)rows).m.IndexOf(rows.f());
         }
@@ -291,7 +291,7 @@ internal class NewRowHandler
         {
             newRow.Selected = false;
             newRow.Style = null;
-            newRow.b(al.l, false);
+            newRow.b(RowColFlags.NewRow, false);
             rows.e();
             rows.Update(rows.Count - 1);
             grid.aj_.q();

@@ -21,14 +21,14 @@ namespace C1.Win.FlexGrid
     public struct CellRange
     {
         internal global::ap Grid;
-        internal global::am EmptyMarker;
+        internal CellRangeMarker EmptyMarker;
 
         internal CellRange(global::ap g, int r, int c)
         {
             this.Grid = g;
             this.StartRow = this.EndRow = r;
             this.StartCol = this.EndCol = c;
-            this.EmptyMarker = global::am.a;
+            this.EmptyMarker = CellRangeMarker.None;
         }
 
         internal CellRange(global::ap g, int row1, int col1, int row2, int col2)
@@ -40,7 +40,7 @@ namespace C1.Win.FlexGrid
             // single cell (2,3).
             this.EndRow = row2 >= 0 ? row2 : row1;
             this.EndCol = col2 >= 0 ? col2 : col1;
-            this.EmptyMarker = global::am.a;
+            this.EmptyMarker = CellRangeMarker.None;
         }
 
         /// <summary>

@@ -8,20 +8,20 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public abstract class RowCol
     {
-        internal global::al Flags;
+        internal RowColFlags Flags;
 
         /// <summary>
         /// True for the new-row template.
         /// </summary>
         internal bool i
         {
-            get { return (Flags & global::al.l) != 0; }
+            get { return (Flags & RowColFlags.NewRow) != 0; }
         }
 
         /// <summary>
         /// Sets or clears a flag.
         /// </summary>
-        internal void b(global::al flag, bool value)
+        internal void b(RowColFlags flag, bool value)
         {
             if (value)
                 Flags |= flag;
@@ -254,7 +254,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Inserts a row with the given flags at index.
         /// </summary>
-        internal Row j(int index, bool notify, global::al flags, int reserved)
+        internal Row j(int index, bool notify, RowColFlags flags, int reserved)
         {
             Row row = new Row(this);
             row.Flags = flags;
