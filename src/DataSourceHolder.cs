@@ -17,9 +17,9 @@ internal class ba
     /// </summary>
     internal IBindingList xs;
     private PropertyDescriptorCollection properties;
-    private readonly ap model;
+    private readonly GridModel model;
 
-    internal ba(ap model)
+    internal ba(GridModel model)
     {
         this.model = model;
     }
@@ -37,8 +37,8 @@ internal class ba
         cols.Count = cols.Fixed + properties.Count;
         Rebuild();
         // Each column is captioned with its property's name in the last fixed row.
-        for (int i = 0; i < properties.Count && model.vc.Fixed > 0; i++)
-            model.cd(model.vc.Fixed - 1, cols.Fixed + i, properties[i].Name);
+        for (int i = 0; i < properties.Count && model.Rows.Fixed > 0; i++)
+            model.SetData(model.Rows.Fixed - 1, cols.Fixed + i, properties[i].Name);
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ internal class ba
     /// </summary>
     internal bool HoldsItem(int r)
     {
-        int item = r - model.vc.Fixed;
+        int item = r - model.Rows.Fixed;
         return xs != null && item >= 0 && item < xs.Count;
     }
 
@@ -81,8 +81,8 @@ internal class ba
 
     private void Rebuild()
     {
-        C1FlexGridBase grid = model.bc_;
-        RowCollection rows = model.vc;
+        C1FlexGridBase grid = model.Owner;
+        RowCollection rows = model.Rows;
         grid.ar_ = true;
         rows.Count = rows.Fixed;
         rows.Count = rows.Fixed + xs.Count;
@@ -92,7 +92,7 @@ internal class ba
 
     private void OnListChanged(object sender, ListChangedEventArgs e)
     {
-        RowCollection rows = model.vc;
+        RowCollection rows = model.Rows;
         Row last = rows.f();
         // Compares the data rows with the list, so an item reported twice (a data view reports its
         // new row again when it is committed) is inserted once.
@@ -113,6 +113,6 @@ internal class ba
                 Rebuild();
                 break;
         }
-        model.bc_.Invalidate();
+        model.Owner.Invalidate();
     }
 }

@@ -27,13 +27,13 @@ internal enum RowColFlags
 /// <summary>
 /// The grid's model, one per grid: its rows, columns, styles, data source and the contents of the cells.
 /// </summary>
-internal class ap
+internal class GridModel
 {
-    internal C1FlexGridBase bc_;
-    internal RowCollection vc;
+    internal C1FlexGridBase Owner;
+    internal RowCollection Rows;
     internal ColumnCollection Columns;
-    internal CellStyleCollection ve;
-    internal ba ba_;
+    internal CellStyleCollection Styles;
+    internal ba DataSource;
 
     /// <summary>
     /// The contents of one cell; a bound cell's data stays in the list item.
@@ -47,117 +47,117 @@ internal class ap
         internal object UserData;
     }
 
-    internal ap(C1FlexGridBase grid)
+    internal GridModel(C1FlexGridBase grid)
     {
-        bc_ = grid;
-        vc = new RowCollection(this);
+        Owner = grid;
+        Rows = new RowCollection(this);
         Columns = new ColumnCollection(this);
-        ve = new CellStyleCollection(grid);
-        ba_ = new ba(this);
+        Styles = new CellStyleCollection(grid);
+        DataSource = new ba(this);
     }
 
     /// <summary>
     /// True while a data source is bound.
     /// </summary>
-    internal bool ar()
+    internal bool IsBound()
     {
-        return ba_.xs != null;
+        return DataSource.xs != null;
     }
 
     /// <summary>
     /// True when the cell lies outside the grid.
     /// </summary>
-    internal bool d(int r, int c)
+    internal bool IsOutside(int r, int c)
     {
-        return r >= vc.Count || c >= Columns.Count;
+        return r >= Rows.Count || c >= Columns.Count;
     }
 
-    internal object cb(int r, int c)
+    internal object GetData(int r, int c)
     {
-        PropertyDescriptor property = ba_.GetProperty(r, c);
+        PropertyDescriptor property = DataSource.GetProperty(r, c);
         if (property != null)
-            return property.GetValue(ba_.xs[r - vc.Fixed]);
+            return property.GetValue(DataSource.xs[r - Rows.Fixed]);
         Cell cell = GetCell(r, c, false);
         return cell != null ? cell.Data : null;
     }
 
-    internal void cd(int r, int c, object v)
+    internal void SetData(int r, int c, object v)
     {
-        PropertyDescriptor property = ba_.GetProperty(r, c);
+        PropertyDescriptor property = DataSource.GetProperty(r, c);
         if (property != null)
-            ba.SetValue(ba_.xs[r - vc.Fixed], property, v);
+            ba.SetValue(DataSource.xs[r - Rows.Fixed], property, v);
         else
             GetCell(r, c, true).Data = v;
-        bc_.Invalidate();
+        Owner.Invalidate();
     }
 
     /// <summary>
     /// The display text of the cell's data, "" for null.
     /// </summary>
-    internal string cf(int r, int c)
+    internal string GetDataDisplay(int r, int c)
     {
-        return Convert.ToString(cb(r, c), CultureInfo.CurrentCulture) ?? "";
+        return Convert.ToString(GetData(r, c), CultureInfo.CurrentCulture) ?? "";
     }
 
-    internal Style bs(int r, int c)
+    internal Style GetStyle(int r, int c)
     {
         Cell cell = GetCell(r, c, false);
         return cell != null ? cell.Style : null;
     }
 
-    internal void bt(int r, int c, Style style)
+    internal void SetStyle(int r, int c, Style style)
     {
         GetCell(r, c, true).Style = style;
-        bc_.Invalidate();
+        Owner.Invalidate();
     }
 
     /// <summary>
     /// The style the cell is painted with: the Normal or Fixed style, over it the row's, over it the cell's own.
     /// </summary>
-    internal Style bp(int r, int c)
+    internal Style GetStyleDisplay(int r, int c)
     {
         Style style = new Style();
-        style.MergeFrom(ve[r < vc.Fixed || c < Columns.Fixed ? CellStyleEnum.Fixed : CellStyleEnum.Normal].acr);
-        CellStyle rowStyle = vc[r].Style;
+        style.MergeFrom(Styles[r < Rows.Fixed || c < Columns.Fixed ? CellStyleEnum.Fixed : CellStyleEnum.Normal].acr);
+        CellStyle rowStyle = Rows[r].Style;
         if (rowStyle != null)
             style.MergeFrom(rowStyle.acr);
-        Style own = bs(r, c);
+        Style own = GetStyle(r, c);
         if (own != null)
             style.MergeFrom(own);
         return style;
     }
 
-    internal CheckEnum bu(int r, int c)
+    internal CheckEnum GetCheckbox(int r, int c)
     {
         Cell cell = GetCell(r, c, false);
         return cell != null ? cell.Check : CheckEnum.None;
     }
 
-    internal void bv(int r, int c, CheckEnum check)
+    internal void SetCheckbox(int r, int c, CheckEnum check)
     {
         GetCell(r, c, true).Check = check;
-        bc_.Invalidate();
+        Owner.Invalidate();
     }
 
-    internal Image bw(int r, int c)
+    internal Image GetImage(int r, int c)
     {
         Cell cell = GetCell(r, c, false);
         return cell != null ? cell.Image : null;
     }
 
-    internal void bx(int r, int c, Image image)
+    internal void SetImage(int r, int c, Image image)
     {
         GetCell(r, c, true).Image = image;
-        bc_.Invalidate();
+        Owner.Invalidate();
     }
 
-    internal object by(int r, int c)
+    internal object GetUserData(int r, int c)
     {
         Cell cell = GetCell(r, c, false);
         return cell != null ? cell.UserData : null;
     }
 
-    internal void bz(int r, int c, object userData)
+    internal void SetUserData(int r, int c, object userData)
     {
         GetCell(r, c, true).UserData = userData;
     }
@@ -166,7 +166,7 @@ internal class ap
     /// The display text of the range: cells joined by tab within a row, rows by "\r\n".
     /// Only the data is written, so the mode and the two options are not used.
     /// </summary>
-    internal string ad(CellRange range, ClipboardCopyModeEnum mode, bool option1, bool option2)
+    internal string GetClip(CellRange range, ClipboardCopyModeEnum mode, bool option1, bool option2)
     {
         StringBuilder text = new StringBuilder();
         for (int r = range.TopRow; r <= range.BottomRow; r++)
@@ -177,47 +177,47 @@ internal class ap
             {
                 if (c > range.LeftCol)
                     text.Append('\t');
-                text.Append(cf(r, c));
+                text.Append(GetDataDisplay(r, c));
             }
         }
         return text.ToString();
     }
 
     /// <summary>
-    /// Parses text as <see cref="ad"/> writes it (rows split by "\n" or "\r\n") into the range's cells
+    /// Parses text as <see cref="GetClip"/> writes it (rows split by "\n" or "\r\n") into the range's cells
     /// from its top-left, never past the range. The source and the four options are not used.
     /// </summary>
-    internal void ah(object source, CellRange range, string text, bool option1, bool option2, bool option3, bool option4)
+    internal void SetClip(object source, CellRange range, string text, bool option1, bool option2, bool option3, bool option4)
     {
         string[] lines = (text ?? "").Replace("\r\n", "\n").Split('\n');
         for (int i = 0; i < lines.Length && range.TopRow + i <= range.BottomRow; i++)
         {
             string[] cells = lines[i].Split('\t');
             for (int j = 0; j < cells.Length && range.LeftCol + j <= range.RightCol; j++)
-                cd(range.TopRow + i, range.LeftCol + j, cells[j]);
+                SetData(range.TopRow + i, range.LeftCol + j, cells[j]);
         }
     }
 
     /// <summary>
     /// Clears the cell: Content is the data with the image and check box.
     /// </summary>
-    internal void z(int r, int c, ClearFlags flags)
+    internal void Clear(int r, int c, ClearFlags flags)
     {
         if ((flags & ClearFlags.Content) != 0)
         {
-            cd(r, c, null);
-            bx(r, c, null);
-            bv(r, c, CheckEnum.None);
+            SetData(r, c, null);
+            SetImage(r, c, null);
+            SetCheckbox(r, c, CheckEnum.None);
         }
         if ((flags & ClearFlags.Style) != 0)
-            bt(r, c, null);
+            SetStyle(r, c, null);
         if ((flags & ClearFlags.UserData) != 0)
-            bz(r, c, null);
+            SetUserData(r, c, null);
     }
 
     private Cell GetCell(int r, int c, bool create)
     {
-        Row row = vc[r];
+        Row row = Rows[r];
         Column col = (Column)Columns.m[c];
         Cell cell;
         if (!row.Cells.TryGetValue(col, out cell) && create)

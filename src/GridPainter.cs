@@ -64,7 +64,7 @@ internal class aj
 
     internal void Paint(Graphics g)
     {
-        ap model = grid.Model;
+        GridModel model = grid.Model;
         CellRange selection = grid.Selection;
         CellRange cursor = grid.Row >= 0 && grid.Col >= 0 ? GetRange(grid.Row, grid.Col) : CellRange.Empty;
         for (int r = 0; r < grid.Rows.Count; r++)
@@ -78,28 +78,28 @@ internal class aj
                 Rectangle bounds = GetBounds(range);
                 bool selected = r >= grid.Rows.Fixed && c >= grid.Cols.Fixed && range != cursor &&
                     (grid.SelectionMode == SelectionModeEnum.ListBox ? grid.Rows[r].Selected : selection.Intersects(range));
-                Style style = model.bp(r, c);
+                Style style = model.GetStyleDisplay(r, c);
                 using (Brush back = new SolidBrush(selected ? SystemColors.Highlight : style.BackColor))
                     g.FillRectangle(back, bounds);
                 g.DrawLine(SystemPens.ControlDark, bounds.Right - 1, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
                 g.DrawLine(SystemPens.ControlDark, bounds.Left, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
 
                 int x = bounds.X + 2;
-                CheckEnum check = model.bu(r, c);
+                CheckEnum check = model.GetCheckbox(r, c);
                 if (check != CheckEnum.None)
                 {
                     ControlPaint.DrawCheckBox(g, x, bounds.Y + (bounds.Height - CheckBoxSize) / 2, CheckBoxSize, CheckBoxSize,
                         check == CheckEnum.Checked ? ButtonState.Checked : ButtonState.Normal);
                     x += CheckBoxSize + 2;
                 }
-                Image image = model.bw(r, c);
+                Image image = model.GetImage(r, c);
                 if (image != null)
                 {
                     int size = RowHeight - 4;
                     g.DrawImage(image, x, bounds.Y + (bounds.Height - size) / 2, size, size);
                     x += size + 2;
                 }
-                TextRenderer.DrawText(g, model.cf(r, c), grid.Font, new Rectangle(x, bounds.Y, bounds.Right - x, bounds.Height),
+                TextRenderer.DrawText(g, model.GetDataDisplay(r, c), grid.Font, new Rectangle(x, bounds.Y, bounds.Right - x, bounds.Height),
                     selected ? SystemColors.HighlightText : style.ForeColor,
                     TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }

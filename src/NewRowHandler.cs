@@ -7,7 +7,7 @@ using C1.Win.FlexGrid;
 
 internal class NewRowHandler
 {
-    internal ap Grid;
+    internal GridModel Grid;
     internal bool AddEnabled;
     internal bool DeleteEnabled;
     internal bool NewRowPending;
@@ -19,7 +19,7 @@ internal class NewRowHandler
     private int currentCol = -1;
     internal bool NewRowJustAdded;
 
-    internal NewRowHandler(ap grid)
+    internal NewRowHandler(GridModel grid)
     {
         Grid = grid;
     }
@@ -54,9 +54,9 @@ internal class NewRowHandler
     {
         if (!AddEnabled)
             return false;
-        if (Grid.ar())
+        if (Grid.IsBound())
         {
-            var source = Grid.ba_.xs;
+            var source = Grid.DataSource.xs;
             if (source == null || !source.AllowNew)
                 return false;
         }
@@ -67,9 +67,9 @@ internal class NewRowHandler
     {
         if (!DeleteEnabled)
             return false;
-        if (Grid.ar())
+        if (Grid.IsBound())
         {
-            var source = Grid.ba_.xs;
+            var source = Grid.DataSource.xs;
             if (source == null || !source.AllowRemove)
                 return false;
         }
@@ -81,11 +81,11 @@ internal class NewRowHandler
         // Clears the index first, so every early exit leaves no new-row slot recorded.
         NewRowIndex = -1;
 
-        RowCollection rows = Grid.vc;
+        RowCollection rows = Grid.Rows;
         if (rows == null)
             return false;
 
-        if (Grid.bc_.ep() || Grid.bc_.ar_)
+        if (Grid.Owner.ep() || Grid.Owner.ar_)
             return false;
 
         bool add = CanAddNew();
@@ -100,7 +100,7 @@ internal class NewRowHandler
         {
             if (!isLastNewRow)
             {
-                rows.j(rows.Count, false, RowColFlags.NewRow, 0).Style = Grid.ve[CellStyleEnum.NewRow];
+                rows.j(rows.Count, false, RowColFlags.NewRow, 0).Style = Grid.Styles[CellStyleEnum.NewRow];
             }
             NewRowIndex = ((RowColCollection)rows).m.IndexOf(rows.f());
         }
@@ -205,11 +205,11 @@ internal class NewRowHandler
                 if (TryAddNewRow())
                 {
                     NewRowActive = true;
-                    C1FlexGridBase grid = Grid.bc_;
+                    C1FlexGridBase grid = Grid.Owner;
                     // Selects only when neither the cursor nor the selection end already sits on
                     // the target, so selection is not re-entered needlessly.
                     if ((grid.Row != r || grid.Col != c) && (grid.RowSel != r || grid.ColSel != c))
-                        Grid.bc_.Select(r, c);
+                        Grid.Owner.Select(r, c);
                 }
                 else
                 {
@@ -226,7 +226,7 @@ internal class NewRowHandler
     private int GetTargetRow(int r, int c)
     {
         int mr = r;
-        var flexGrid = Grid.bc_ as C1FlexGrid;
+        var flexGrid = Grid.Owner as C1FlexGrid;
         if (flexGrid != null)
             mr = flexGrid.GetMergedRange(r, c).BottomRow;
         return mr;
@@ -251,7 +251,7 @@ internal class NewRowHandler
                 // row is gone.
                 if (r >= NewRowIndex)
                     r = NewRowIndex;
-                Grid.bc_.Select(r, c);
+                Grid.Owner.Select(r, c);
             }
             Navigating = false;
         }
@@ -264,7 +264,7 @@ internal class NewRowHandler
 
     internal bool TryAddNewRow()
     {
-        var grid = Grid.bc_;
+        var grid = Grid.Owner;
         if (!CanAddNew() || Updating)
             return false;
 
@@ -287,7 +287,7 @@ internal class NewRowHandler
         if (e.Cancel)
             return false;
 
-        if (!Grid.ar())
+        if (!Grid.IsBound())
         {
             newRow.Selected = false;
             newRow.Style = null;
@@ -301,7 +301,7 @@ internal class NewRowHandler
         else
         {
             grid.aj_.q();
-            var addedRow = Grid.vc.Add();
+            var addedRow = Grid.Rows.Add();
             if (addedRow != null)
             {
                 grid.aj_.r(addedRow.Index, grid.Row);
@@ -336,7 +336,7 @@ internal class NewRowHandler
 
     internal bool TryCancelNewRow()
     {
-        var grid = Grid.bc_;
+        var grid = Grid.Owner;
         if (!CanAddNew() || Updating)
             return false;
 

@@ -14,7 +14,7 @@ namespace C1.Win.FlexGrid.Tests
 
             Assert.Equal(6, grid.Rows.Count);
             Assert.True(grid.Rows[5].IsNew);
-            Assert.Equal(grid.Model.ve[CellStyleEnum.NewRow].BackColor.ToArgb(), TestGrid.Pixel(grid.PaintToBitmap(), 5, 1).ToArgb());
+            Assert.Equal(grid.Model.Styles[CellStyleEnum.NewRow].BackColor.ToArgb(), TestGrid.Pixel(grid.PaintToBitmap(), 5, 1).ToArgb());
             grid.AllowAddNew = false;
             Assert.Equal(5, grid.Rows.Count);
             Assert.False(grid.Rows[4].IsNew);

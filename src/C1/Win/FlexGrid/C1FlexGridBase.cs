@@ -12,7 +12,7 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public class C1FlexGridBase : Control
     {
-        internal readonly global::ap Model;
+        internal readonly GridModel Model;
         internal readonly global::aj aj_;
         internal readonly NewRowHandler NewRowHandler;
 
@@ -38,7 +38,7 @@ namespace C1.Win.FlexGrid
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint |
                 ControlStyles.Selectable, true);
-            Model = new global::ap(this);
+            Model = new GridModel(this);
             aj_ = new global::aj(this);
             NewRowHandler = new NewRowHandler(Model);
             Rows.Count = 1;
@@ -61,7 +61,7 @@ namespace C1.Win.FlexGrid
 
         public RowCollection Rows
         {
-            get { return Model.vc; }
+            get { return Model.Rows; }
         }
 
         public ColumnCollection Cols
@@ -174,7 +174,7 @@ namespace C1.Win.FlexGrid
             {
                 dataSource = value;
                 IListSource source = value as IListSource;
-                Model.ba_.Bind((source != null ? source.GetList() : value) as IBindingList);
+                Model.DataSource.Bind((source != null ? source.GetList() : value) as IBindingList);
                 NewRowHandler.Reset();
             }
         }
@@ -197,7 +197,7 @@ namespace C1.Win.FlexGrid
 
         public void SetData(int row, int col, object value)
         {
-            Model.cd(row, col, value);
+            Model.SetData(row, col, value);
         }
 
         public void BeginUpdate()
@@ -225,7 +225,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal bool eq(int r, int c)
         {
-            return AllowEditing && r >= Rows.Fixed && c >= Cols.Fixed && !Model.d(r, c);
+            return AllowEditing && r >= Rows.Fixed && c >= Cols.Fixed && !Model.IsOutside(r, c);
         }
 
         protected internal virtual void OnBeforeEdit(RowColEventArgs e)
@@ -419,7 +419,7 @@ namespace C1.Win.FlexGrid
             editCol = col;
             editing = true;
             editor.Bounds = aj_.GetBounds(aj_.GetRange(row, col));
-            editor.Text = text ?? Model.cf(row, col);
+            editor.Text = text ?? Model.GetDataDisplay(row, col);
             editor.Visible = true;
             editor.Focus();
             editor.SelectionStart = editor.Text.Length;

@@ -20,10 +20,10 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public struct CellRange
     {
-        internal global::ap Grid;
+        internal GridModel Grid;
         internal CellRangeMarker EmptyMarker;
 
-        internal CellRange(global::ap g, int r, int c)
+        internal CellRange(GridModel g, int r, int c)
         {
             this.Grid = g;
             this.StartRow = this.EndRow = r;
@@ -31,7 +31,7 @@ namespace C1.Win.FlexGrid
             this.EmptyMarker = CellRangeMarker.None;
         }
 
-        internal CellRange(global::ap g, int row1, int col1, int row2, int col2)
+        internal CellRange(GridModel g, int row1, int col1, int row2, int col2)
         {
             this.Grid = g;
             this.StartRow = row1;
@@ -105,7 +105,7 @@ namespace C1.Win.FlexGrid
                     return false;
                 // Checking the two corners is enough, because every cell of the rectangle lies
                 // between them.
-                if (this.Grid.d(StartRow, StartCol) || this.Grid.d(EndRow, EndCol))
+                if (this.Grid.IsOutside(StartRow, StartCol) || this.Grid.IsOutside(EndRow, EndCol))
                     return false;
                 
                 return true;
@@ -258,7 +258,7 @@ namespace C1.Win.FlexGrid
                 this.ValidateRange();
                 // The first cell is StartRow/StartCol, which is not the top-left cell when the
                 // range is reversed.
-                return this.Grid.cb(StartRow, StartCol);
+                return this.Grid.GetData(StartRow, StartCol);
             }
 
             set
@@ -266,7 +266,7 @@ namespace C1.Win.FlexGrid
                 this.ValidateRange();
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
                     for (int c = this.LeftCol; c <= this.RightCol; c++)
-                        Grid.cd(r, c, value);
+                        Grid.SetData(r, c, value);
             }
         }
 
@@ -278,7 +278,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                return this.Grid.cf(StartRow, StartCol);
+                return this.Grid.GetDataDisplay(StartRow, StartCol);
             }
         }
 
@@ -294,7 +294,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                C1.Win.FlexGrid.Util.Styles.Style cs = this.Grid.bs(StartRow, StartCol);
+                C1.Win.FlexGrid.Util.Styles.Style cs = this.Grid.GetStyle(StartRow, StartCol);
                 // When the first cell has no style, this loop assigns null to every other cell
                 // before null is returned.
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
@@ -304,7 +304,7 @@ namespace C1.Win.FlexGrid
                         if (r == StartRow && c == StartCol)
                             continue;
                         
-                        Grid.bt(r, c, cs);
+                        Grid.SetStyle(r, c, cs);
                     }
                 }
                 if (cs == null)
@@ -318,7 +318,7 @@ namespace C1.Win.FlexGrid
                 C1.Win.FlexGrid.Util.Styles.Style cs = value != null ? value.acr : null;
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
                     for (int c = this.LeftCol; c <= this.RightCol; c++)
-                        Grid.bt(r, c, cs);
+                        Grid.SetStyle(r, c, cs);
             }
         }
 
@@ -336,9 +336,9 @@ namespace C1.Win.FlexGrid
                 if (cs != null)
                     return cs;
 
-                // Reached only when the first cell has no style; the new style from Grid.ve.e() is
+                // Reached only when the first cell has no style; the new style from Grid.Styles.e() is
                 // then written to every cell of the range.
-                cs = new CellStyle(this.Grid.ve.e());
+                cs = new CellStyle(this.Grid.Styles.e());
                 Style = cs;
 
                 return cs;
@@ -353,7 +353,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                return new CellStyle(this.Grid.bp(StartRow, StartCol));
+                return new CellStyle(this.Grid.GetStyleDisplay(StartRow, StartCol));
             }
         }
         /// <summary>
@@ -365,7 +365,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                return this.Grid.bu(StartRow, StartCol);
+                return this.Grid.GetCheckbox(StartRow, StartCol);
             }
 
             set
@@ -373,7 +373,7 @@ namespace C1.Win.FlexGrid
                 this.ValidateRange();
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
                     for (int c = this.LeftCol; c <= this.RightCol; c++)
-                        Grid.bv(r, c, value);
+                        Grid.SetCheckbox(r, c, value);
             }
         }
 
@@ -385,7 +385,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                return this.Grid.bw(StartRow, StartCol);
+                return this.Grid.GetImage(StartRow, StartCol);
             }
 
             set
@@ -393,7 +393,7 @@ namespace C1.Win.FlexGrid
                 this.ValidateRange();
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
                     for (int c = this.LeftCol; c <= this.RightCol; c++)
-                        Grid.bx(r, c, value);
+                        Grid.SetImage(r, c, value);
             }
         }
 
@@ -411,7 +411,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                return this.Grid.by(StartRow, StartCol);
+                return this.Grid.GetUserData(StartRow, StartCol);
             }
 
             set
@@ -419,7 +419,7 @@ namespace C1.Win.FlexGrid
                 this.ValidateRange();
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
                     for (int c = this.LeftCol; c <= this.RightCol; c++)
-                        Grid.bz(r, c, value);
+                        Grid.SetUserData(r, c, value);
             }
         }
 
@@ -432,12 +432,12 @@ namespace C1.Win.FlexGrid
             get
             {
                 this.ValidateRange();
-                return Grid.ad(this, ClipboardCopyModeEnum.DataOnly, false, true);
+                return Grid.GetClip(this, ClipboardCopyModeEnum.DataOnly, false, true);
 			}
 			set
             {
                 this.ValidateRange();
-                Grid.ah(null, this, value, false, true, true, true);
+                Grid.SetClip(null, this, value, false, true, true, true);
 			}
         }
 
@@ -450,7 +450,7 @@ namespace C1.Win.FlexGrid
             this.ValidateRange();
             for (int r = this.TopRow; r <= this.BottomRow; r++)
                 for (int c = this.LeftCol; c <= this.RightCol; c++)
-                    Grid.z(r, c, clearFlags);
+                    Grid.Clear(r, c, clearFlags);
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace C1.Win.FlexGrid
         /// <param name="s">Range that should not be cleared.</param>
         internal void ClearOutside(CellRange s)
         {
-            C1FlexGridBase g = this.Grid.bc_;
+            C1FlexGridBase g = this.Grid.Owner;
             // Nothing is cleared when the grid has no control or editing is off.
             if (g == null || !g.AllowEditing)
                 return;
@@ -615,9 +615,9 @@ namespace C1.Win.FlexGrid
             // Grows by rows and cols on each side, clamped to the grid. Example: (2,2)-(3,3) with
             // Expand(1,1) becomes (1,1)-(4,4); at row 0 StartRow stays 0.
             range.StartRow = Math.Max(0, range.StartRow - rows);
-            range.EndRow = Math.Min(Grid.bc_.Rows.Count - 1, range.EndRow + rows);
+            range.EndRow = Math.Min(Grid.Owner.Rows.Count - 1, range.EndRow + rows);
             range.StartCol = Math.Max(0, range.StartCol - cols);
-            range.EndCol = Math.Min(Grid.bc_.Cols.Count - 1, range.EndCol + cols);
+            range.EndCol = Math.Min(Grid.Owner.Cols.Count - 1, range.EndCol + cols);
 
             // Assigning to this replaces the whole struct, so calling Expand on a copy, such as a
             // value returned by a property, changes only that copy.

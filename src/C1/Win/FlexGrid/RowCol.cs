@@ -42,7 +42,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// The contents of this row's cells, by column.
         /// </summary>
-        internal readonly Dictionary<Column, global::ap.Cell> Cells = new Dictionary<Column, global::ap.Cell>();
+        internal readonly Dictionary<Column, GridModel.Cell> Cells = new Dictionary<Column, GridModel.Cell>();
 
         internal Row(RowCollection rows)
         {
@@ -96,7 +96,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public void Invalidate()
         {
-            rows.Grid.bc_.aj_.r(Index, Index);
+            rows.Grid.Owner.aj_.r(Index, Index);
         }
     }
 
@@ -113,10 +113,10 @@ namespace C1.Win.FlexGrid
     public abstract class RowColCollection
     {
         internal List<RowCol> m = new List<RowCol>();
-        internal global::ap Grid;
+        internal GridModel Grid;
         private int fixedCount = 1;
 
-        internal RowColCollection(global::ap grid)
+        internal RowColCollection(GridModel grid)
         {
             Grid = grid;
         }
@@ -133,7 +133,7 @@ namespace C1.Win.FlexGrid
             set
             {
                 fixedCount = value;
-                Grid.bc_.LayoutChanged();
+                Grid.Owner.LayoutChanged();
             }
         }
 
@@ -156,7 +156,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal virtual void Resized()
         {
-            Grid.bc_.LayoutChanged();
+            Grid.Owner.LayoutChanged();
         }
     }
 
@@ -165,7 +165,7 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public class RowCollection : RowColCollection
     {
-        internal RowCollection(global::ap grid) : base(grid)
+        internal RowCollection(GridModel grid) : base(grid)
         {
         }
 
@@ -195,10 +195,10 @@ namespace C1.Win.FlexGrid
         /// <returns>The new row, or null when the list did not take the item.</returns>
         public Row Add()
         {
-            if (Grid.ar())
+            if (Grid.IsBound())
             {
                 // The list's ListChanged inserts the row; the item tells which one it is.
-                IBindingList list = Grid.ba_.xs;
+                IBindingList list = Grid.DataSource.xs;
                 int item = list.IndexOf(list.AddNew());
                 return item < 0 ? null : this[Fixed + item];
             }
@@ -268,8 +268,8 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal new void m(int index, bool notify)
         {
-            if (Grid.ba_.HoldsItem(index))
-                Grid.ba_.xs.RemoveAt(index - Fixed);
+            if (Grid.DataSource.HoldsItem(index))
+                Grid.DataSource.xs.RemoveAt(index - Fixed);
             else
             {
                 base.m.RemoveAt(index);
@@ -291,8 +291,8 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal void e()
         {
-            Grid.bc_.NewRowHandler.SyncNewRow();
-            Grid.bc_.LayoutChanged();
+            Grid.Owner.NewRowHandler.SyncNewRow();
+            Grid.Owner.LayoutChanged();
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal void Update(int row)
         {
-            Grid.bc_.aj_.r(row, Count - 1);
+            Grid.Owner.aj_.r(row, Count - 1);
         }
 
         private void Changed(bool notify)
@@ -308,7 +308,7 @@ namespace C1.Win.FlexGrid
             if (notify)
                 e();
             else
-                Grid.bc_.LayoutChanged();
+                Grid.Owner.LayoutChanged();
         }
     }
 
@@ -317,7 +317,7 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public class ColumnCollection : RowColCollection
     {
-        internal ColumnCollection(global::ap grid) : base(grid)
+        internal ColumnCollection(GridModel grid) : base(grid)
         {
         }
 
