@@ -10,29 +10,29 @@ using C1.Win.FlexGrid;
 /// Holds the grid's data source: one column per property of the list's items, one row per item,
 /// kept in step with the list's ListChanged.
 /// </summary>
-internal class ba
+internal class DataSourceHolder
 {
     /// <summary>
     /// The bound list; null when the grid is unbound.
     /// </summary>
-    internal IBindingList xs;
+    internal IBindingList List;
     private PropertyDescriptorCollection properties;
     private readonly GridModel model;
 
-    internal ba(GridModel model)
+    internal DataSourceHolder(GridModel model)
     {
         this.model = model;
     }
 
     internal void Bind(IBindingList list)
     {
-        if (xs != null)
-            xs.ListChanged -= OnListChanged;
-        xs = list;
-        if (xs == null)
+        if (List != null)
+            List.ListChanged -= OnListChanged;
+        List = list;
+        if (List == null)
             return;
-        xs.ListChanged += OnListChanged;
-        properties = ListBindingHelper.GetListItemProperties(xs);
+        List.ListChanged += OnListChanged;
+        properties = ListBindingHelper.GetListItemProperties(List);
         ColumnCollection cols = model.Columns;
         cols.Count = cols.Fixed + properties.Count;
         Rebuild();
@@ -47,7 +47,7 @@ internal class ba
     internal bool HoldsItem(int r)
     {
         int item = r - model.Rows.Fixed;
-        return xs != null && item >= 0 && item < xs.Count;
+        return List != null && item >= 0 && item < List.Count;
     }
 
     /// <summary>
@@ -85,7 +85,7 @@ internal class ba
         RowCollection rows = model.Rows;
         grid.ar_ = true;
         rows.Count = rows.Fixed;
-        rows.Count = rows.Fixed + xs.Count;
+        rows.Count = rows.Fixed + List.Count;
         grid.ar_ = false;
         grid.NewRowHandler.SyncNewRow();
     }
@@ -100,11 +100,11 @@ internal class ba
         switch (e.ListChangedType)
         {
             case ListChangedType.ItemAdded:
-                if (dataRows < xs.Count)
+                if (dataRows < List.Count)
                     rows.j(rows.Fixed + e.NewIndex, true, 0, 0);
                 break;
             case ListChangedType.ItemDeleted:
-                if (dataRows > xs.Count)
+                if (dataRows > List.Count)
                     rows.RemoveRow(rows.Fixed + e.NewIndex);
                 break;
             case ListChangedType.ItemChanged:

@@ -33,7 +33,7 @@ internal class GridModel
     internal RowCollection Rows;
     internal ColumnCollection Columns;
     internal CellStyleCollection Styles;
-    internal ba DataSource;
+    internal DataSourceHolder DataSource;
 
     /// <summary>
     /// The contents of one cell; a bound cell's data stays in the list item.
@@ -53,7 +53,7 @@ internal class GridModel
         Rows = new RowCollection(this);
         Columns = new ColumnCollection(this);
         Styles = new CellStyleCollection(grid);
-        DataSource = new ba(this);
+        DataSource = new DataSourceHolder(this);
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ internal class GridModel
     /// </summary>
     internal bool IsBound()
     {
-        return DataSource.xs != null;
+        return DataSource.List != null;
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ internal class GridModel
     {
         PropertyDescriptor property = DataSource.GetProperty(r, c);
         if (property != null)
-            return property.GetValue(DataSource.xs[r - Rows.Fixed]);
+            return property.GetValue(DataSource.List[r - Rows.Fixed]);
         Cell cell = GetCell(r, c, false);
         return cell != null ? cell.Data : null;
     }
@@ -85,7 +85,7 @@ internal class GridModel
     {
         PropertyDescriptor property = DataSource.GetProperty(r, c);
         if (property != null)
-            ba.SetValue(DataSource.xs[r - Rows.Fixed], property, v);
+            DataSourceHolder.SetValue(DataSource.List[r - Rows.Fixed], property, v);
         else
             GetCell(r, c, true).Data = v;
         Owner.Invalidate();

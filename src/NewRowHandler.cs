@@ -56,7 +56,7 @@ internal class NewRowHandler
             return false;
         if (Grid.IsBound())
         {
-            var source = Grid.DataSource.xs;
+            var source = Grid.DataSource.List;
             if (source == null || !source.AllowNew)
                 return false;
         }
@@ -69,7 +69,7 @@ internal class NewRowHandler
             return false;
         if (Grid.IsBound())
         {
-            var source = Grid.DataSource.xs;
+            var source = Grid.DataSource.List;
             if (source == null || !source.AllowRemove)
                 return false;
         }

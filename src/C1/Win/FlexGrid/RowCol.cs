@@ -198,7 +198,7 @@ namespace C1.Win.FlexGrid
             if (Grid.IsBound())
             {
                 // The list's ListChanged inserts the row; the item tells which one it is.
-                IBindingList list = Grid.DataSource.xs;
+                IBindingList list = Grid.DataSource.List;
                 int item = list.IndexOf(list.AddNew());
                 return item < 0 ? null : this[Fixed + item];
             }
@@ -269,7 +269,7 @@ namespace C1.Win.FlexGrid
         internal new void m(int index, bool notify)
         {
             if (Grid.DataSource.HoldsItem(index))
-                Grid.DataSource.xs.RemoveAt(index - Fixed);
+                Grid.DataSource.List.RemoveAt(index - Fixed);
             else
             {
                 base.m.RemoveAt(index);
