@@ -11,14 +11,14 @@ using C1.Win.FlexGrid.Util.Styles;
 /// The grid's painter: draws the cells and finds the cell under a point. Every row has the same
 /// height and every column the same width; the grid does not scroll.
 /// </summary>
-internal class aj
+internal class GridPainter
 {
     internal const int RowHeight = 20;
     internal const int ColumnWidth = 80;
     private const int CheckBoxSize = 13;
     private readonly C1FlexGridBase grid;
 
-    internal aj(C1FlexGridBase grid)
+    internal GridPainter(C1FlexGridBase grid)
     {
         this.grid = grid;
     }
@@ -26,7 +26,7 @@ internal class aj
     /// <summary>
     /// Repaints the grid after the rows changed.
     /// </summary>
-    internal void q()
+    internal void Invalidate()
     {
         grid.Invalidate();
     }
@@ -34,7 +34,7 @@ internal class aj
     /// <summary>
     /// Repaints the rows between two indexes.
     /// </summary>
-    internal void r(int row1, int row2)
+    internal void InvalidateRows(int row1, int row2)
     {
         int top = Math.Min(row1, row2);
         grid.Invalidate(new Rectangle(0, top * RowHeight, grid.Width, (Math.Abs(row2 - row1) + 1) * RowHeight));

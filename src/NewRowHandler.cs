@@ -294,17 +294,17 @@ internal class NewRowHandler
             newRow.b(RowColFlags.NewRow, false);
             rows.e();
             rows.Update(rows.Count - 1);
-            grid.aj_.q();
+            grid.Painter.Invalidate();
             if (newRow != null)
                 newRow.Invalidate();
         }
         else
         {
-            grid.aj_.q();
+            grid.Painter.Invalidate();
             var addedRow = Grid.Rows.Add();
             if (addedRow != null)
             {
-                grid.aj_.r(addedRow.Index, grid.Row);
+                grid.Painter.InvalidateRows(addedRow.Index, grid.Row);
             }
         }
 

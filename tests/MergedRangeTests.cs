@@ -12,7 +12,7 @@ namespace C1.Win.FlexGrid.Tests
             var grid = new TestGrid { AllowMerging = AllowMergingEnum.Custom };
             grid.MergedRanges.Add(1, 1, 2, 3);
             grid.Select(4, 1);
-            Point betweenMergedRows = new Point(2 * global::aj.ColumnWidth + 40, 2 * global::aj.RowHeight - 1);
+            Point betweenMergedRows = new Point(2 * GridPainter.ColumnWidth + 40, 2 * GridPainter.RowHeight - 1);
 
             Assert.Equal(grid.GetCellRange(1, 1, 2, 3), grid.GetMergedRange(2, 2));
             Assert.Equal(grid.GetCellRange(3, 2), grid.GetMergedRange(3, 2));

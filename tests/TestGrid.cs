@@ -34,7 +34,7 @@ namespace C1.Win.FlexGrid.Tests
 
         public void ClickAt(int row, int col)
         {
-            OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, col * global::aj.ColumnWidth + 5, row * global::aj.RowHeight + 5, 0));
+            OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, col * GridPainter.ColumnWidth + 5, row * GridPainter.RowHeight + 5, 0));
         }
 
         public TextBox Editor
@@ -64,7 +64,7 @@ namespace C1.Win.FlexGrid.Tests
         /// </summary>
         public static Color Pixel(Bitmap bitmap, int row, int col, int dx = 40, int dy = 10)
         {
-            return bitmap.GetPixel(col * global::aj.ColumnWidth + dx, row * global::aj.RowHeight + dy);
+            return bitmap.GetPixel(col * GridPainter.ColumnWidth + dx, row * GridPainter.RowHeight + dy);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace C1.Win.FlexGrid
     public class C1FlexGridBase : Control
     {
         internal readonly GridModel Model;
-        internal readonly global::aj aj_;
+        internal readonly GridPainter Painter;
         internal readonly NewRowHandler NewRowHandler;
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace C1.Win.FlexGrid
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint |
                 ControlStyles.Selectable, true);
             Model = new GridModel(this);
-            aj_ = new global::aj(this);
+            Painter = new GridPainter(this);
             NewRowHandler = new NewRowHandler(Model);
             Rows.Count = 1;
             Cols.Count = 1;
@@ -329,7 +329,7 @@ namespace C1.Win.FlexGrid
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            aj_.Paint(e.Graphics);
+            Painter.Paint(e.Graphics);
             base.OnPaint(e);
         }
 
@@ -400,7 +400,7 @@ namespace C1.Win.FlexGrid
             FinishEditing(true);
             Focus();
             int r, c;
-            if (e.Button == MouseButtons.Left && aj_.HitTest(e.Location, out r, out c) && r >= Rows.Fixed && c >= Cols.Fixed)
+            if (e.Button == MouseButtons.Left && Painter.HitTest(e.Location, out r, out c) && r >= Rows.Fixed && c >= Cols.Fixed)
                 ClickCell(r, c, ModifierKeys);
         }
 
@@ -418,7 +418,7 @@ namespace C1.Win.FlexGrid
             editRow = row;
             editCol = col;
             editing = true;
-            editor.Bounds = aj_.GetBounds(aj_.GetRange(row, col));
+            editor.Bounds = Painter.GetBounds(Painter.GetRange(row, col));
             editor.Text = text ?? Model.GetDataDisplay(row, col);
             editor.Visible = true;
             editor.Focus();

@@ -96,7 +96,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public void Invalidate()
         {
-            rows.Grid.Owner.aj_.r(Index, Index);
+            rows.Grid.Owner.Painter.InvalidateRows(Index, Index);
         }
     }
 
@@ -300,7 +300,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal void Update(int row)
         {
-            Grid.Owner.aj_.r(row, Count - 1);
+            Grid.Owner.Painter.InvalidateRows(row, Count - 1);
         }
 
         private void Changed(bool notify)
