@@ -83,10 +83,10 @@ internal class DataSourceHolder
     {
         C1FlexGridBase grid = model.Owner;
         RowCollection rows = model.Rows;
-        grid.ar_ = true;
+        grid.Rebuilding = true;
         rows.Count = rows.Fixed;
         rows.Count = rows.Fixed + List.Count;
-        grid.ar_ = false;
+        grid.Rebuilding = false;
         grid.NewRowHandler.SyncNewRow();
     }
 

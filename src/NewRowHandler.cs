@@ -85,7 +85,7 @@ internal class NewRowHandler
         if (rows == null)
             return false;
 
-        if (Grid.Owner.ep() || Grid.Owner.ar_)
+        if (Grid.Owner.IsUpdating() || Grid.Owner.Rebuilding)
             return false;
 
         bool add = CanAddNew();

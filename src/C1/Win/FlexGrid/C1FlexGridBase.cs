@@ -19,7 +19,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// True while the rows are rebuilt from the data source.
         /// </summary>
-        internal bool ar_;
+        internal bool Rebuilding;
 
         private int updateCount;
         private int row = -1;
@@ -215,7 +215,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// True between BeginUpdate and EndUpdate.
         /// </summary>
-        internal bool ep()
+        internal bool IsUpdating()
         {
             return updateCount > 0;
         }
@@ -223,7 +223,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// True when the cell can be edited: editing is on and the cell is scrollable and inside the grid.
         /// </summary>
-        internal bool eq(int r, int c)
+        internal bool CanEditCell(int r, int c)
         {
             return AllowEditing && r >= Rows.Fixed && c >= Cols.Fixed && !Model.IsOutside(r, c);
         }
@@ -236,7 +236,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Raises ValidateEdit.
         /// </summary>
-        internal void al(RowColEventArgs e)
+        internal void OnValidateEdit(RowColEventArgs e)
         {
             ValidateEdit?.Invoke(this, e);
         }
@@ -409,7 +409,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         private void StartEditing(string text)
         {
-            if (!eq(row, col))
+            if (!CanEditCell(row, col))
                 return;
             RowColEventArgs e = new RowColEventArgs(row, col);
             OnBeforeEdit(e);
@@ -439,7 +439,7 @@ namespace C1.Win.FlexGrid
             if (!commit)
                 return;
             RowColEventArgs e = new RowColEventArgs(editRow, editCol);
-            al(e);
+            OnValidateEdit(e);
             if (e.Cancel)
                 return;
             try

@@ -477,8 +477,8 @@ namespace C1.Win.FlexGrid
             {
                 for (int c = this.LeftCol; c <= this.RightCol; c++)
                 {
-                    // Cells inside s and cells for which g.eq returns false are left alone.
-                    if (s.Contains(r, c) || !g.eq(r, c))
+                    // Cells inside s and cells for which g.CanEditCell returns false are left alone.
+                    if (s.Contains(r, c) || !g.CanEditCell(r, c))
                         continue;
 
                     RowColEventArgs e = new RowColEventArgs(r, c);
@@ -487,8 +487,8 @@ namespace C1.Win.FlexGrid
                     if (e.Cancel == true)
                         continue;
 
-                    // g.al can still cancel with the same arguments before the value is cleared.
-                    g.al(e);
+                    // g.OnValidateEdit can still cancel with the same arguments before the value is cleared.
+                    g.OnValidateEdit(e);
                     if (e.Cancel == true)
                         continue;
 
