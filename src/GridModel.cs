@@ -117,10 +117,10 @@ internal class GridModel
     internal Style GetStyleDisplay(int r, int c)
     {
         Style style = new Style();
-        style.MergeFrom(Styles[r < Rows.Fixed || c < Columns.Fixed ? CellStyleEnum.Fixed : CellStyleEnum.Normal].acr);
+        style.MergeFrom(Styles[r < Rows.Fixed || c < Columns.Fixed ? CellStyleEnum.Fixed : CellStyleEnum.Normal].Style);
         CellStyle rowStyle = Rows[r].Style;
         if (rowStyle != null)
-            style.MergeFrom(rowStyle.acr);
+            style.MergeFrom(rowStyle.Style);
         Style own = GetStyle(r, c);
         if (own != null)
             style.MergeFrom(own);

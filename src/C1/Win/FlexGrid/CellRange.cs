@@ -315,7 +315,7 @@ namespace C1.Win.FlexGrid
             set
             {
                 // Setting null clears the style of every cell in the range.
-                C1.Win.FlexGrid.Util.Styles.Style cs = value != null ? value.acr : null;
+                C1.Win.FlexGrid.Util.Styles.Style cs = value != null ? value.Style : null;
                 for (int r = this.TopRow; r <= this.BottomRow; r++)
                     for (int c = this.LeftCol; c <= this.RightCol; c++)
                         Grid.SetStyle(r, c, cs);
@@ -336,9 +336,9 @@ namespace C1.Win.FlexGrid
                 if (cs != null)
                     return cs;
 
-                // Reached only when the first cell has no style; the new style from Grid.Styles.e() is
+                // Reached only when the first cell has no style; the new style from Grid.Styles.NewStyle() is
                 // then written to every cell of the range.
-                cs = new CellStyle(this.Grid.Styles.e());
+                cs = new CellStyle(this.Grid.Styles.NewStyle());
                 Style = cs;
 
                 return cs;

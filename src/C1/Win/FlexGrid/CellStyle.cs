@@ -11,23 +11,23 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public class CellStyle
     {
-        internal Style acr;
+        internal Style Style;
 
         internal CellStyle(Style style)
         {
-            acr = style;
+            Style = style;
         }
 
         public Color BackColor
         {
-            get { return acr.BackColor; }
-            set { acr.BackColor = value; }
+            get { return Style.BackColor; }
+            set { Style.BackColor = value; }
         }
 
         public Color ForeColor
         {
-            get { return acr.ForeColor; }
-            set { acr.ForeColor = value; }
+            get { return Style.ForeColor; }
+            set { Style.ForeColor = value; }
         }
     }
 
@@ -55,7 +55,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Returns a new style with no colour set, which repaints the grid when it changes.
         /// </summary>
-        internal Style e()
+        internal Style NewStyle()
         {
             Style style = new Style();
             style.Owner = owner;
@@ -64,7 +64,7 @@ namespace C1.Win.FlexGrid
 
         private CellStyle Create(Color backColor, Color foreColor)
         {
-            Style style = e();
+            Style style = NewStyle();
             style.BackColor = backColor;
             style.ForeColor = foreColor;
             return new CellStyle(style);
