@@ -93,15 +93,15 @@ internal class DataSourceHolder
     private void OnListChanged(object sender, ListChangedEventArgs e)
     {
         RowCollection rows = model.Rows;
-        Row last = rows.f();
+        Row last = rows.LastRow();
         // Compares the data rows with the list, so an item reported twice (a data view reports its
         // new row again when it is committed) is inserted once.
-        int dataRows = rows.Count - rows.Fixed - (last != null && last.i ? 1 : 0);
+        int dataRows = rows.Count - rows.Fixed - (last != null && last.IsNewRow ? 1 : 0);
         switch (e.ListChangedType)
         {
             case ListChangedType.ItemAdded:
                 if (dataRows < List.Count)
-                    rows.j(rows.Fixed + e.NewIndex, true, 0, 0);
+                    rows.InsertRow(rows.Fixed + e.NewIndex, true, 0, 0);
                 break;
             case ListChangedType.ItemDeleted:
                 if (dataRows > List.Count)

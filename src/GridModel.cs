@@ -218,7 +218,7 @@ internal class GridModel
     private Cell GetCell(int r, int c, bool create)
     {
         Row row = Rows[r];
-        Column col = (Column)Columns.m[c];
+        Column col = (Column)Columns.Items[c];
         Cell cell;
         if (!row.Cells.TryGetValue(col, out cell) && create)
             row.Cells[col] = cell = new Cell();

@@ -94,20 +94,20 @@ internal class NewRowHandler
             return false;
 
         Updating = true;
-        Row lastRow = rows.f();
+        Row lastRow = rows.LastRow();
         bool isLastNewRow = lastRow != null ? lastRow.IsNew : false;
         if (add)
         {
             if (!isLastNewRow)
             {
-                rows.j(rows.Count, false, RowColFlags.NewRow, 0).Style = Grid.Styles[CellStyleEnum.NewRow];
+                rows.InsertRow(rows.Count, false, RowColFlags.NewRow, 0).Style = Grid.Styles[CellStyleEnum.NewRow];
             }
-            NewRowIndex = ((RowColCollection)rows).m.IndexOf(rows.f());
+            NewRowIndex = ((RowColCollection)rows).Items.IndexOf(rows.LastRow());
         }
         // A leftover template row is removed once adding is no longer allowed.
         if (isLastNewRow && !add)
         {
-            rows.m(rows.Count - 1, false);
+            rows.Remove(rows.Count - 1, false);
             NewRowIndex = -1;
         }
 
@@ -130,7 +130,7 @@ internal class NewRowHandler
                 {
                     foreach (Row row in g.Rows.Selected)
                     {
-                        if (((RowCol)row).i)
+                        if (((RowCol)row).IsNewRow)
                             continue;
                         var er = new RowColEventArgs(row.Index, -1);
                         g.OnBeforeDeleteRow(er);
@@ -153,7 +153,7 @@ internal class NewRowHandler
                         {
                             // Re-checks the bound on every step because a BeforeDeleteRow handler
                             // or an earlier removal can shorten the collection.
-                            if (i < rows.Count && !((RowCol)rows[i]).i)
+                            if (i < rows.Count && !((RowCol)rows[i]).IsNewRow)
                             {
                                 var erd = new RowColEventArgs(i, -1);
                                 g.OnBeforeDeleteRow(erd);
@@ -272,7 +272,7 @@ internal class NewRowHandler
         if (rows == null)
             return false;
         var row = GetTargetRow(CurrentRow, currentCol);
-        int old = rows.g();
+        int old = rows.GetCount();
 
         // Only the last row can be committed, and only from a scrollable row.
         if (old <= 0 || CurrentRow < rows.Fixed || row != old - 1)
@@ -291,8 +291,8 @@ internal class NewRowHandler
         {
             newRow.Selected = false;
             newRow.Style = null;
-            newRow.b(RowColFlags.NewRow, false);
-            rows.e();
+            newRow.SetFlag(RowColFlags.NewRow, false);
+            rows.NotifyChanged();
             rows.Update(rows.Count - 1);
             grid.Painter.Invalidate();
             if (newRow != null)
@@ -354,7 +354,7 @@ internal class NewRowHandler
 
         // CancelAddRow is raised before the row is removed, while CurrentRow still points at it.
         grid.OnCancelAddRow(new RowColEventArgs(CurrentRow, -1));
-        rows.m(CurrentRow, true);
+        rows.Remove(CurrentRow, true);
         rows.Update(rows.Count - 1);
 
         if (rows.Count == count)

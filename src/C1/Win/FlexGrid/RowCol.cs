@@ -13,7 +13,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// True for the new-row template.
         /// </summary>
-        internal bool i
+        internal bool IsNewRow
         {
             get { return (Flags & RowColFlags.NewRow) != 0; }
         }
@@ -21,7 +21,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Sets or clears a flag.
         /// </summary>
-        internal void b(RowColFlags flag, bool value)
+        internal void SetFlag(RowColFlags flag, bool value)
         {
             if (value)
                 Flags |= flag;
@@ -54,7 +54,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public bool IsNew
         {
-            get { return i; }
+            get { return IsNewRow; }
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public int Index
         {
-            get { return ((RowColCollection)rows).m.IndexOf(this); }
+            get { return ((RowColCollection)rows).Items.IndexOf(this); }
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public abstract class RowColCollection
     {
-        internal List<RowCol> m = new List<RowCol>();
+        internal List<RowCol> Items = new List<RowCol>();
         internal GridModel Grid;
         private int fixedCount = 1;
 
@@ -123,7 +123,7 @@ namespace C1.Win.FlexGrid
 
         public int Count
         {
-            get { return m.Count; }
+            get { return Items.Count; }
             set { Resize(value); }
         }
 
@@ -144,10 +144,10 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal virtual void Resize(int count)
         {
-            while (m.Count > count)
-                m.RemoveAt(m.Count - 1);
-            while (m.Count < count)
-                m.Add(CreateItem());
+            while (Items.Count > count)
+                Items.RemoveAt(Items.Count - 1);
+            while (Items.Count < count)
+                Items.Add(CreateItem());
             Resized();
         }
 
@@ -171,7 +171,7 @@ namespace C1.Win.FlexGrid
 
         public Row this[int index]
         {
-            get { return (Row)base.m[index]; }
+            get { return (Row)Items[index]; }
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace C1.Win.FlexGrid
             get
             {
                 List<Row> selected = new List<Row>();
-                foreach (Row row in base.m)
+                foreach (Row row in Items)
                     if (row.Selected)
                         selected.Add(row);
                 return selected;
@@ -202,8 +202,8 @@ namespace C1.Win.FlexGrid
                 int item = list.IndexOf(list.AddNew());
                 return item < 0 ? null : this[Fixed + item];
             }
-            Row last = f();
-            return j(last != null && last.i ? Count - 1 : Count, true, 0, 0);
+            Row last = LastRow();
+            return InsertRow(last != null && last.IsNewRow ? Count - 1 : Count, true, 0, 0);
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public void Remove(int index)
         {
-            m(index, true);
+            Remove(index, true);
         }
 
         internal override RowCol CreateItem()
@@ -224,21 +224,21 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal override void Resize(int count)
         {
-            Row last = f();
-            if (last != null && last.i)
-                base.m.RemoveAt(base.m.Count - 1);
+            Row last = LastRow();
+            if (last != null && last.IsNewRow)
+                Items.RemoveAt(Items.Count - 1);
             base.Resize(count);
         }
 
         internal override void Resized()
         {
-            e();
+            NotifyChanged();
         }
 
         /// <summary>
         /// Returns the last row, or null.
         /// </summary>
-        internal Row f()
+        internal Row LastRow()
         {
             return Count > 0 ? this[Count - 1] : null;
         }
@@ -246,7 +246,7 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Returns the number of rows.
         /// </summary>
-        internal int g()
+        internal int GetCount()
         {
             return Count;
         }
@@ -254,11 +254,11 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Inserts a row with the given flags at index.
         /// </summary>
-        internal Row j(int index, bool notify, RowColFlags flags, int reserved)
+        internal Row InsertRow(int index, bool notify, RowColFlags flags, int reserved)
         {
             Row row = new Row(this);
             row.Flags = flags;
-            base.m.Insert(index, row);
+            Items.Insert(index, row);
             Changed(notify);
             return row;
         }
@@ -266,13 +266,13 @@ namespace C1.Win.FlexGrid
         /// <summary>
         /// Removes a row; a row that holds a list item leaves through the list's ListChanged.
         /// </summary>
-        internal new void m(int index, bool notify)
+        internal void Remove(int index, bool notify)
         {
             if (Grid.DataSource.HoldsItem(index))
                 Grid.DataSource.List.RemoveAt(index - Fixed);
             else
             {
-                base.m.RemoveAt(index);
+                Items.RemoveAt(index);
                 Changed(notify);
             }
         }
@@ -282,14 +282,14 @@ namespace C1.Win.FlexGrid
         /// </summary>
         internal void RemoveRow(int index)
         {
-            base.m.RemoveAt(index);
-            e();
+            Items.RemoveAt(index);
+            NotifyChanged();
         }
 
         /// <summary>
         /// Tells the grid that the rows changed.
         /// </summary>
-        internal void e()
+        internal void NotifyChanged()
         {
             Grid.Owner.NewRowHandler.SyncNewRow();
             Grid.Owner.LayoutChanged();
@@ -306,7 +306,7 @@ namespace C1.Win.FlexGrid
         private void Changed(bool notify)
         {
             if (notify)
-                e();
+                NotifyChanged();
             else
                 Grid.Owner.LayoutChanged();
         }
