@@ -102,7 +102,7 @@ internal class NewRowHandler
             {
                 rows.InsertRow(rows.Count, false, RowColFlags.NewRow, 0).Style = Grid.Styles[CellStyleEnum.NewRow];
             }
-            NewRowIndex = ((RowColCollection)rows).Items.IndexOf(rows.LastRow());
+            NewRowIndex = rows.Items.IndexOf(rows.LastRow());
         }
         // A leftover template row is removed once adding is no longer allowed.
         if (isLastNewRow && !add)
@@ -130,7 +130,7 @@ internal class NewRowHandler
                 {
                     foreach (Row row in g.Rows.Selected)
                     {
-                        if (((RowCol)row).IsNewRow)
+                        if (row.IsNewRow)
                             continue;
                         var er = new RowColEventArgs(row.Index, -1);
                         g.OnBeforeDeleteRow(er);
@@ -153,7 +153,7 @@ internal class NewRowHandler
                         {
                             // Re-checks the bound on every step because a BeforeDeleteRow handler
                             // or an earlier removal can shorten the collection.
-                            if (i < rows.Count && !((RowCol)rows[i]).IsNewRow)
+                            if (i < rows.Count && !rows[i].IsNewRow)
                             {
                                 var erd = new RowColEventArgs(i, -1);
                                 g.OnBeforeDeleteRow(erd);

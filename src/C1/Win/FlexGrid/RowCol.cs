@@ -75,7 +75,7 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public int Index
         {
-            get { return ((RowColCollection)rows).Items.IndexOf(this); }
+            get { return rows.Items.IndexOf(this); }
         }
 
         /// <summary>
