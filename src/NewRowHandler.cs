@@ -191,15 +191,15 @@ internal class NewRowHandler
 
     internal bool CanMoveTo(int r, int c)
     {
-        bool rr = false;
+        bool refused = false;
         CurrentRow = r;
         currentCol = c;
-        var mr = GetTargetRow(r, c);
+        var mergedRow = GetTargetRow(r, c);
         if (!NewRowActive)
         {
             // Moving onto the new-row slot, or into a merged cell whose bottom row is that slot,
             // first commits a new record; the move is refused only when that attempt fails.
-            if (r == NewRowIndex || mr == NewRowIndex)
+            if (r == NewRowIndex || mergedRow == NewRowIndex)
             {
                 Navigating = true;
                 if (TryAddNewRow())
@@ -213,23 +213,23 @@ internal class NewRowHandler
                 }
                 else
                 {
-                    rr = true;
+                    refused = true;
                 }
                 Navigating = false;
             }
             else
                 NewRowActive = false;
         }
-        return !rr;
+        return !refused;
     }
 
     private int GetTargetRow(int r, int c)
     {
-        int mr = r;
+        int mergedRow = r;
         var flexGrid = Grid.Owner as C1FlexGrid;
         if (flexGrid != null)
-            mr = flexGrid.GetMergedRange(r, c).BottomRow;
-        return mr;
+            mergedRow = flexGrid.GetMergedRange(r, c).BottomRow;
+        return mergedRow;
     }
 
     internal void ResetActive(bool v)
